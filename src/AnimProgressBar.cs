@@ -20,9 +20,9 @@ public class AnimProgressBar : MonoBehaviour {
 		texto = transform.FindChild("textoProgressBar").gameObject.guiText;
 		
 		child1 = transform.FindChild("ProgressBar1").gameObject;
-		child2 = transform.FindChild("ProgressBar1").gameObject;
-		child3 = transform.FindChild("ProgressBar1").gameObject;
-		child4 = transform.FindChild("ProgressBar1").gameObject;
+		child2 = transform.FindChild("ProgressBar2").gameObject;
+		child3 = transform.FindChild("ProgressBar3").gameObject;
+		child4 = transform.FindChild("ProgressBar4").gameObject;
 		
 		StartCoroutine("Animate");
 		
@@ -37,7 +37,7 @@ public class AnimProgressBar : MonoBehaviour {
 				
 				Debug.Log(frames.ToString());
 				
-                if(frames >= 4) {
+                if(frames > 4) {
                     frames = 1;
                 }
 
