@@ -16,7 +16,7 @@ namespace UnityEngine {
 		internal static List<GameObject> escena = new List<GameObject>();
 		internal static List<MonoBehaviour> comportamientos = new List<MonoBehaviour>();
 		internal static List<Llamada> llamadas = new List<Llamada>();
-		static List<Corrutina> corrutinas = new List<Corrutina>();
+		internal static List<Corrutina> corrutinas = new List<Corrutina>();
 		static int cuadro;
 
 		public static void Reiniciar() {
@@ -89,7 +89,6 @@ namespace UnityEngine {
 			WaitForSeconds espera = c.rutina.Current as WaitForSeconds;
 			c.finDeCuadro = c.rutina.Current is WaitForEndOfFrame;
 			c.cuadro = espera != null ? cuadro + Cuadros(espera.segundos) : (c.finDeCuadro && !enFinDeCuadro ? cuadro : cuadro + 1);
-			if (!corrutinas.Contains(c)) corrutinas.Add(c);
 		}
 
 		static int Cuadros(float segundos) {
@@ -219,7 +218,9 @@ namespace UnityEngine {
 		}
 
 		public void StartCoroutine(string methodName) {
-			Motor.Paso(new Corrutina { rutina = (IEnumerator)Motor.Llamar(this, methodName) }, false);
+			Corrutina c = new Corrutina { rutina = (IEnumerator)Motor.Llamar(this, methodName) };
+			Motor.corrutinas.Add(c);
+			Motor.Paso(c, false);
 		}
 	}
 
