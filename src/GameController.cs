@@ -116,8 +116,6 @@ public class GameController : MonoBehaviour {
         );
 		
 		//calculo del tamaño de la grid
-		float heightWorld=Camera.main.orthographicSize*2;	
-		float widthWorld=(heightWorld/Screen.height)*Screen.width-offsetX;
 		
         
 		Vector2 boundsMin=BoundsMin(Camera.main);
@@ -258,13 +256,6 @@ public class GameController : MonoBehaviour {
 									
 								} else {
 							
-									if(hit.transform.gameObject.name.Contains("LedApagado-")){
-										
-										string texto=hit.transform.gameObject.name;
-										
-										string index=texto.Substring((texto.Length-2),2);
-																				
-									}
 																										
 									reproductor.PlayOneShot(KO);
 								
@@ -332,13 +323,6 @@ public class GameController : MonoBehaviour {
 							
 								Debug.Log(hit.transform.gameObject.name);
 							
-								if(hit.transform.gameObject.name.Contains("LedApagado-")){
-									
-									string texto=hit.transform.gameObject.name;
-									
-									string index=texto.Substring((texto.Length-2),2);
-									
-								}
 								
 														
 								reproductor.PlayOneShot(KO);
